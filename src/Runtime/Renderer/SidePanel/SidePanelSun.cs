@@ -1,0 +1,57 @@
+using NGO.Effect.Runtime.RenderFeature;
+using NGO.Effect.Runtime.Volume;
+using UnityEngine;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
+using Unity.Mathematics;
+
+namespace NGO.Effect.Runtime.Renderer
+{
+    public sealed class SidePanelSunRenderer : NgoSidePanelRenderer<SidePanelSun>
+    {
+        private static readonly int IntensityId = Shader.PropertyToID("intensity");
+        private static readonly int ResolutionId = Shader.PropertyToID("resolution");
+        private static readonly int TimeId = Shader.PropertyToID("time");
+        private static readonly int OffsetId = Shader.PropertyToID("offset");
+        private static readonly int ScaleId = Shader.PropertyToID("scale");
+        private static readonly int Color1Id = Shader.PropertyToID("color1");
+        private static readonly int Color2Id = Shader.PropertyToID("color2");
+
+        private RenderTargetIdentifier _currentTarget;
+
+        private readonly Material _material;
+
+        private float _time;
+
+        public SidePanelSunRenderer(Shader shader) => _material = CoreUtils.CreateEngineMaterial(shader);
+
+        public override bool IsActive(ref RenderingData renderingData)
+        {
+            var b = base.IsActive(ref renderingData);
+            if (!b)
+            {
+                _time = 0;
+            }
+            return b;
+        }
+
+        protected override void AppendCommand(CommandBuffer cmd, SidePanelSun volumeComponent, Mesh quadMesh, int2 resolution)
+        {
+            var timeScale = volumeComponent.timeScale.value;
+            _time += Time.deltaTime * timeScale;
+
+            _material.SetVector(ResolutionId, math.float4(resolution, 0, 0));
+            _material.SetFloat(IntensityId, volumeComponent.intensity.value);
+            _material.SetFloat(TimeId, _time);
+            _material.SetVector(OffsetId, volumeComponent.offset.value);
+            _material.SetFloat(ScaleId, volumeComponent.scale.value);
+            _material.SetColor(Color1Id, volumeComponent.color1.value);
+            _material.SetColor(Color2Id, volumeComponent.color2.value);
+
+            cmd.SetProjectionMatrix(Matrix4x4.Ortho(-1, 1, -1, 1, 0, 1));
+            cmd.SetViewMatrix(Matrix4x4.identity);
+
+            cmd.DrawMesh(quadMesh, Matrix4x4.identity, _material);
+        }
+    }
+}

@@ -1,0 +1,124 @@
+using System;
+using System.Linq;
+using NGO.Effect.Runtime.Volume;
+using Unity.Mathematics;
+using UnityEngine;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
+
+namespace NGO.Effect.Runtime.RenderFeature
+{
+    public sealed class NgoSidePanelPass : ScriptableRenderPass, IDisposable
+    {
+        private const string RenderTag = "Render Ngo Effects";
+        private static readonly int TempRenderTarget = Shader.PropertyToID("NgoSidePanel RenderTarget");
+
+        private RenderTargetIdentifier _cameraColorTarget;
+        private readonly INgoSidePanelRenderer[] _renderers;
+        private Mesh _quadMesh;
+        private Mesh _maskMesh;
+        private readonly Material _maskMaterial;
+        private readonly Material _finalBlitMaterial;
+        private int2 _currentResolution;
+        private int _currentWidth;
+
+        public NgoSidePanelPass(NgoSidePanelPassSetting meshPassSetting)
+        {
+            renderPassEvent = RenderPassEvent.BeforeRenderingPostProcessing;
+            _renderers = meshPassSetting.GetRenderers().ToArray();
+            _maskMaterial = CoreUtils.CreateEngineMaterial(meshPassSetting.SidePanelMaskShader);
+            _finalBlitMaterial = CoreUtils.CreateEngineMaterial(meshPassSetting.FinalBlitShader);
+        }
+
+        public void Setup(in ScriptableRenderer renderer)
+        {
+            _cameraColorTarget = renderer.cameraColorTarget;
+        }
+
+        public override void Execute(ScriptableRenderContext context, ref RenderingData renderingData)
+        {
+            if (renderingData.cameraData.camera != Camera.main) return;
+
+            var renderingDataCopy = renderingData;
+            if (!renderingData.cameraData.postProcessEnabled) return;
+            if (!_renderers.Any(renderer => renderer.IsActive(ref renderingDataCopy))) return;
+
+            var resolution = renderingData.Resolution();
+            var sidePanel = VolumeManager.instance.stack.GetComponent<SidePanel>();
+
+            var ma = 240; // 配信時に画面に映っているマスクの幅px（OBS のデバイスピクセル）
+            var w = Screen.width / 1920f; // DPI スケールを 1920px 基準で計算
+            if (sidePanel != null && sidePanel.IsActive())
+            {
+                ma = sidePanel.width.value;
+            }
+
+            if (!_maskMesh
+                || !resolution.Equals(_currentResolution)
+                || !ma.Equals(_currentWidth))
+            {
+                if (_maskMesh)
+                {
+                    UnityEngine.Object.DestroyImmediate(_maskMesh);
+                }
+                _currentResolution = resolution;
+                _currentWidth = ma;
+
+                _maskMesh = PrimitiveMeshFactory.CreateSidePanelMesh(resolution, ma, w);
+                _quadMesh = PrimitiveMeshFactory.CreateQuadMesh();
+            }
+
+            var cmd = CommandBufferPool.Get(RenderTag);
+
+            cmd.GetTemporaryRT(
+                TempRenderTarget,
+                resolution.x / 4,
+                resolution.y / 4,
+                16,
+                FilterMode.Point,
+                RenderTextureFormat.DefaultHDR);
+
+            cmd.SetRenderTarget(TempRenderTarget);
+            cmd.ClearRenderTarget(false, true, new Color(0, 0, 0, 0), 1);
+
+            foreach (var postEffectRenderer in _renderers)
+            {
+                if (!postEffectRenderer.IsActive(ref renderingData)) continue;
+
+                cmd.ClearRenderTarget(true, false, new Color(0, 0, 0, 0), 1);
+                DrawMaskMesh(cmd, resolution, sidePanel);
+                postEffectRenderer.AppendCommand(cmd, _quadMesh, resolution);
+            }
+
+            cmd.SetRenderTarget(_cameraColorTarget);
+            DrawMaskMesh(cmd, resolution, sidePanel);
+            cmd.Blit(TempRenderTarget, _cameraColorTarget, _finalBlitMaterial);
+            cmd.ReleaseTemporaryRT(TempRenderTarget);
+
+            context.ExecuteCommandBuffer(cmd);
+            CommandBufferPool.Release(cmd);
+        }
+
+        private void DrawMaskMesh(CommandBuffer cmd, int2 resolution, SidePanel volumeComponent)
+        {
+            if (volumeComponent != null && volumeComponent.IsActive() && volumeComponent.showFullScreen.value)
+            {
+                cmd.SetProjectionMatrix(Matrix4x4.Ortho(-1, 1, -1, 1, 0, 1));
+                cmd.SetViewMatrix(Matrix4x4.identity);
+
+                cmd.DrawMesh(_quadMesh, matrix: Matrix4x4.identity, material: _maskMaterial);
+                return;
+            }
+
+            cmd.SetProjectionMatrix(Matrix4x4.Ortho(0, resolution.x, 0, resolution.y, 0, 1));
+            cmd.SetViewMatrix(Matrix4x4.identity);
+
+            cmd.DrawMesh(_maskMesh, matrix: Matrix4x4.identity, material: _maskMaterial);
+        }
+
+        public void Dispose()
+        {
+            foreach (var r in _renderers) r.Dispose();
+        }
+    }
+}
