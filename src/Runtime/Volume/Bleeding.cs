@@ -1,0 +1,19 @@
+using System;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
+
+namespace NGO.Effect.Runtime.Volume
+{
+    [Serializable]
+    public sealed class Bleeding : VolumeComponent, IPostProcessComponent
+    {
+        public ClampedFloatParameter blend = new ClampedFloatParameter(0f, 0f, 1f);
+        public FloatParameter speed = new FloatParameter(1f);
+        public FloatParameter noiseScale = new FloatParameter(1f);
+        public FloatParameter noiseSpeed = new FloatParameter(1f);
+
+        public bool IsActive() => blend.value > 0f;
+
+        public bool IsTileCompatible() => false;
+    }
+}

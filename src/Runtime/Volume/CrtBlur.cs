@@ -1,0 +1,18 @@
+using System;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
+
+namespace NGO.Effect.Runtime.Volume
+{
+    [Serializable]
+    public sealed class CrtBlur : VolumeComponent, IPostProcessComponent
+    {
+        public ClampedFloatParameter intensity = new ClampedFloatParameter(0f, 0f, 1f);
+        public FloatParameter xResolution = new FloatParameter(320f);
+        public FloatParameter yResolution = new FloatParameter(240f);
+
+        public bool IsActive() => intensity.value > 0f;
+
+        public bool IsTileCompatible() => false;
+    }
+}

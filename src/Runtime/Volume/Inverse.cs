@@ -1,0 +1,16 @@
+using System;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
+
+namespace NGO.Effect.Runtime.Volume
+{
+    [Serializable]
+    public sealed class Inverse : VolumeComponent, IPostProcessComponent
+    {
+        public ClampedFloatParameter intensity = new ClampedFloatParameter(0f, 0f, 1f);
+
+        public bool IsActive() => intensity.value > 0f;
+
+        public bool IsTileCompatible() => false;
+    }
+}

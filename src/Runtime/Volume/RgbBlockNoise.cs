@@ -1,0 +1,19 @@
+using System;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
+
+namespace NGO.Effect.Runtime.Volume
+{
+    [Serializable]
+    public sealed class RgbBlockNoise : VolumeComponent, IPostProcessComponent
+    {
+        public ClampedFloatParameter intensity = new ClampedFloatParameter(0f, 0f, 1f);
+        public FloatParameter blockSize = new FloatParameter(16f);
+        public ClampedFloatParameter saturation = new ClampedFloatParameter(1f, 0f, 1f);
+        public ClampedFloatParameter lightness = new ClampedFloatParameter(0.5f, 0f, 1f);
+
+        public bool IsActive() => intensity.value > 0f;
+
+        public bool IsTileCompatible() => false;
+    }
+}
