@@ -18,10 +18,10 @@ namespace NGO.Effect.Example
         private const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         private static readonly int CameraColorTargetId = Shader.PropertyToID("_CameraColorTexture");
 
-        public UnityHost(int width = 1920, int height = 1080)
+        public UnityHost()
         {
-            Camera.main = new Camera { scaledPixelWidth = width, scaledPixelHeight = height };
-            Screen.width = width;
+            Camera.main = new Camera { scaledPixelWidth = 1920, scaledPixelHeight = 1080 };
+            Screen.width = 1920;
             Time.time = 0f;
             VolumeManager.instance.stack = VolumeManager.instance.CreateStack();
 
