@@ -52,7 +52,7 @@ namespace NGO.Effect.Tests
             "GetTemporaryRT FullSpectrumHorizontalShift Temp1 160x1080", "Blit _EffectTarget1 FullSpectrumHorizontalShift Temp1",
             "DispatchCompute fullSpectrumHorizontalShiftShader.cs_main 11x68x1", "Blit FullSpectrumHorizontalShift Temp2 _EffectTarget2")]
         [InlineData("HorizontalPixelSort.intensity=0.25 HorizontalPixelSort.width=32",
-            "GetTemporaryRT HorizontalPixelSort Temp1 32x1080", "Blit _EffectTarget1 HorizontalPixelSort Temp1",
+            "GetTemporaryRT HorizontalPixelSort Temp1 1920x1080", "Blit _EffectTarget1 HorizontalPixelSort Temp1",
             "horizontalPixelSortShader threshold 0.75", "horizontalPixelSortShader width 32",
             "DispatchCompute horizontalPixelSortShader.cs_main 31x1080x1", "Blit HorizontalPixelSort Temp1 _EffectTarget2")]
         [InlineData("HappyParticle.intensity=0.5 HappyParticle.instanceCount=100 HappyParticle.sourceTexture=16x16 HappyParticle.animationFrameCount=4 HappyParticle.animationTypeCount=3",

@@ -26,7 +26,7 @@ namespace NGO.Effect.Runtime.Renderer
             var width = volumeComponent.width.value;
             var resolution = renderingData.Resolution();
 
-            cmd.GetTemporaryRT(TempTextureId, width, resolution.y, 0, FilterMode.Bilinear, RenderTextureFormat.RGB111110Float,
+            cmd.GetTemporaryRT(TempTextureId, resolution.x, resolution.y, 0, FilterMode.Bilinear, RenderTextureFormat.RGB111110Float,
                 RenderTextureReadWrite.Linear, 1, true);
 
             cmd.Blit(source, TempTextureId);
