@@ -12,12 +12,12 @@ namespace NGO.Effect.Runtime.RenderFeature
         private const string RenderTag = "Render Ngo Effects";
 
         private RenderTargetIdentifier _cameraColorTarget;
-        private readonly INgoMeshRenderer[] _postEffectRenderers;
+        private readonly INgoMeshRenderer[] _meshRenderers;
 
         public NgoMeshRenderPass(NgoMeshPassSetting meshPassSetting)
         {
             renderPassEvent = RenderPassEvent.BeforeRenderingPostProcessing;
-            _postEffectRenderers = meshPassSetting.GetRenderers().ToArray();
+            _meshRenderers = meshPassSetting.GetRenderers().ToArray();
         }
 
         public void Setup(in ScriptableRenderer renderer)
@@ -29,15 +29,15 @@ namespace NGO.Effect.Runtime.RenderFeature
         {
             var renderingDataCopy = renderingData;
             if (!renderingData.cameraData.postProcessEnabled) return;
-            if (!_postEffectRenderers.Any(renderer => renderer.IsActive(ref renderingDataCopy))) return;
+            if (!_meshRenderers.Any(renderer => renderer.IsActive(ref renderingDataCopy))) return;
 
             var cmd = CommandBufferPool.Get(RenderTag);
             cmd.SetRenderTarget(_cameraColorTarget);
             var resolution = renderingData.Resolution();
-            foreach (var postEffectRenderer in _postEffectRenderers)
+            foreach (var meshRenderer in _meshRenderers)
             {
-                if (!postEffectRenderer.IsActive(ref renderingData)) continue;
-                postEffectRenderer.AppendCommand(cmd, resolution);
+                if (!meshRenderer.IsActive(ref renderingData)) continue;
+                meshRenderer.AppendCommand(cmd, resolution);
             }
 
             context.ExecuteCommandBuffer(cmd);
@@ -46,7 +46,7 @@ namespace NGO.Effect.Runtime.RenderFeature
 
         public void Dispose()
         {
-            foreach (var r in _postEffectRenderers) r.Dispose();
+            foreach (var r in _meshRenderers) r.Dispose();
         }
     }
 }

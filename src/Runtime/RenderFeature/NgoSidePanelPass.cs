@@ -22,12 +22,12 @@ namespace NGO.Effect.Runtime.RenderFeature
         private int2 _currentResolution;
         private int _currentWidth;
 
-        public NgoSidePanelPass(NgoSidePanelPassSetting meshPassSetting)
+        public NgoSidePanelPass(NgoSidePanelPassSetting sidePanelPassSetting)
         {
             renderPassEvent = RenderPassEvent.BeforeRenderingPostProcessing;
-            _renderers = meshPassSetting.GetRenderers().ToArray();
-            _maskMaterial = CoreUtils.CreateEngineMaterial(meshPassSetting.SidePanelMaskShader);
-            _finalBlitMaterial = CoreUtils.CreateEngineMaterial(meshPassSetting.FinalBlitShader);
+            _renderers = sidePanelPassSetting.GetRenderers().ToArray();
+            _maskMaterial = CoreUtils.CreateEngineMaterial(sidePanelPassSetting.SidePanelMaskShader);
+            _finalBlitMaterial = CoreUtils.CreateEngineMaterial(sidePanelPassSetting.FinalBlitShader);
         }
 
         public void Setup(in ScriptableRenderer renderer)
@@ -46,25 +46,25 @@ namespace NGO.Effect.Runtime.RenderFeature
             var resolution = renderingData.Resolution();
             var sidePanel = VolumeManager.instance.stack.GetComponent<SidePanel>();
 
-            var ma = 240; // 配信時に画面に映っているマスクの幅px（OBS のデバイスピクセル）
-            var w = Screen.width / 1920f; // DPI スケールを 1920px 基準で計算
+            var maskWidth = 240; // 配信時に画面に映っているマスクの幅px（OBS のデバイスピクセル）
+            var windowScale = Screen.width / 1920f; // DPI スケールを 1920px 基準で計算
             if (sidePanel != null && sidePanel.IsActive())
             {
-                ma = sidePanel.width.value;
+                maskWidth = sidePanel.width.value;
             }
 
             if (!_maskMesh
                 || !resolution.Equals(_currentResolution)
-                || !ma.Equals(_currentWidth))
+                || !maskWidth.Equals(_currentWidth))
             {
                 if (_maskMesh)
                 {
                     UnityEngine.Object.DestroyImmediate(_maskMesh);
                 }
                 _currentResolution = resolution;
-                _currentWidth = ma;
+                _currentWidth = maskWidth;
 
-                _maskMesh = PrimitiveMeshFactory.CreateSidePanelMesh(resolution, ma, w);
+                _maskMesh = PrimitiveMeshFactory.CreateSidePanelMesh(resolution, maskWidth, windowScale);
                 _quadMesh = PrimitiveMeshFactory.CreateQuadMesh();
             }
 
@@ -81,13 +81,13 @@ namespace NGO.Effect.Runtime.RenderFeature
             cmd.SetRenderTarget(TempRenderTarget);
             cmd.ClearRenderTarget(false, true, new Color(0, 0, 0, 0), 1);
 
-            foreach (var postEffectRenderer in _renderers)
+            foreach (var sidePanelRenderer in _renderers)
             {
-                if (!postEffectRenderer.IsActive(ref renderingData)) continue;
+                if (!sidePanelRenderer.IsActive(ref renderingData)) continue;
 
                 cmd.ClearRenderTarget(true, false, new Color(0, 0, 0, 0), 1);
                 DrawMaskMesh(cmd, resolution, sidePanel);
-                postEffectRenderer.AppendCommand(cmd, _quadMesh, resolution);
+                sidePanelRenderer.AppendCommand(cmd, _quadMesh, resolution);
             }
 
             cmd.SetRenderTarget(_cameraColorTarget);

@@ -45,13 +45,13 @@ namespace NGO.Effect.Runtime.RenderFeature
             var vertices = new List<VertexTexture>();
             var indices = new List<int>();
             
-            var ScaledSidebarWidth = sidebarWidth * windowScale;
+            var scaledSidebarWidth = sidebarWidth * windowScale;
             
             vertices.AddRange(QuadVertices
-                .Select(pos => pos * math.float2(ScaledSidebarWidth, resolution.y))
+                .Select(pos => pos * math.float2(scaledSidebarWidth, resolution.y))
                 .Select(pos => new VertexTexture(math.float3(pos, 0), pos / resolution)));
             vertices.AddRange(QuadVertices
-                .Select(pos => pos * math.float2(ScaledSidebarWidth, resolution.y) + math.float2(resolution.x - ScaledSidebarWidth, 0))
+                .Select(pos => pos * math.float2(scaledSidebarWidth, resolution.y) + math.float2(resolution.x - scaledSidebarWidth, 0))
                 .Select(pos => new VertexTexture(math.float3(pos, 0), pos / resolution)));
             indices.AddRange(QuadIndices);
             indices.AddRange(QuadIndices.Select(index => index + 4));

@@ -30,11 +30,11 @@ namespace NGO.Effect.Runtime.Renderer
 
             var shift = volumeComponent.intensity.value * resolution.x;
 
-            var temporalWidth = shift < 16f ? resolution.x : (int)(resolution.x * 16 / shift);
+            var temporaryWidth = shift < 16f ? resolution.x : (int)(resolution.x * 16 / shift);
 
-            cmd.GetTemporaryRT(TempTexture1Id, temporalWidth, resolution.y, 0, FilterMode.Bilinear, RenderTextureFormat.RGB111110Float,
+            cmd.GetTemporaryRT(TempTexture1Id, temporaryWidth, resolution.y, 0, FilterMode.Bilinear, RenderTextureFormat.RGB111110Float,
                 RenderTextureReadWrite.Linear, 1, true);
-            cmd.GetTemporaryRT(TempTexture2Id, temporalWidth, resolution.y, 0, FilterMode.Bilinear, RenderTextureFormat.RGB111110Float,
+            cmd.GetTemporaryRT(TempTexture2Id, temporaryWidth, resolution.y, 0, FilterMode.Bilinear, RenderTextureFormat.RGB111110Float,
                 RenderTextureReadWrite.Linear, 1, true);
 
             cmd.Blit(source, TempTexture1Id);
@@ -42,7 +42,7 @@ namespace NGO.Effect.Runtime.Renderer
             cmd.SetComputeTextureParam(_computeShader, _kernel, "source", TempTexture1Id);
             cmd.SetComputeTextureParam(_computeShader, _kernel, "destination", TempTexture2Id);
             cmd.SetComputeFloatParam(_computeShader, "sample_scale", math.min(shift / 16f, 1f));
-            cmd.DispatchCompute(_computeShader, _kernel, temporalWidth / 16 + 1, resolution.y / 16 + 1, 1);
+            cmd.DispatchCompute(_computeShader, _kernel, temporaryWidth / 16 + 1, resolution.y / 16 + 1, 1);
 
             cmd.Blit(TempTexture2Id, destination);
 

@@ -13,7 +13,7 @@ namespace NGO.Effect.Runtime.Renderer
         private static readonly int IntensityId = Shader.PropertyToID("_Intensity");
         private static readonly int UvScaleId = Shader.PropertyToID("_UvScale");
         private static readonly int SpeedId = Shader.PropertyToID("_Speed");
-        private static readonly int NoiseScale = Shader.PropertyToID("_NoiseScale");
+        private static readonly int NoiseScaleId = Shader.PropertyToID("_NoiseScale");
 
         public HorizontalWarpRenderer(Shader shader)
         {
@@ -26,7 +26,7 @@ namespace NGO.Effect.Runtime.Renderer
             _material.SetFloat(IntensityId, volumeComponent.intensity.value);
             _material.SetFloat(UvScaleId, volumeComponent.uvScale.value);
             _material.SetFloat(SpeedId, volumeComponent.speed.value);
-            _material.SetFloat(NoiseScale, volumeComponent.noiseScale.value);
+            _material.SetFloat(NoiseScaleId, volumeComponent.noiseScale.value);
 
             cmd.Blit(source, destination, _material, 0);
         }

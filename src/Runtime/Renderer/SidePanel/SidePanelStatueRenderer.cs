@@ -46,9 +46,9 @@ namespace NGO.Effect.Runtime.Renderer
 
             var aspect = (float)resolution.x / resolution.y;
             cmd.SetProjectionMatrix(Matrix4x4.Perspective(30, aspect, 0.1f, 100));
-            var dst = Matrix4x4.LookAt(Vector3.back * 8, Vector3.forward, Vector3.up);
-            var src = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1, 1, -1));
-            cmd.SetViewMatrix(src * dst.inverse);
+            var lookAt = Matrix4x4.LookAt(Vector3.back * 8, Vector3.forward, Vector3.up);
+            var flipZ = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1, 1, -1));
+            cmd.SetViewMatrix(flipZ * lookAt.inverse);
 
             var offset = volumeComponent.offset.value;
             var offsetFlip = offset;

@@ -24,12 +24,12 @@ namespace NGO.Effect.Runtime.Renderer
 
         public override bool IsActive(ref RenderingData renderingData)
         {
-            var b = base.IsActive(ref renderingData);
-            if (!b)
+            var isActive = base.IsActive(ref renderingData);
+            if (!isActive)
             {
                 _time = 0;
             }
-            return b;
+            return isActive;
         }
 
         protected override void AppendCommand(CommandBuffer cmd, SidePanelStream volumeComponent, Mesh quadMesh, int2 resolution)
