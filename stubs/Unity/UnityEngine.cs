@@ -267,6 +267,8 @@ namespace UnityEngine
             this.a = a;
         }
 
+        public static Color clear => new Color(0f, 0f, 0f, 0f);
+
         public override string ToString() => FormattableString.Invariant($"RGBA({r}, {g}, {b}, {a})");
     }
 

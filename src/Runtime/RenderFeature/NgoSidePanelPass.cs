@@ -79,13 +79,13 @@ namespace NGO.Effect.Runtime.RenderFeature
                 RenderTextureFormat.DefaultHDR);
 
             cmd.SetRenderTarget(TempRenderTarget);
-            cmd.ClearRenderTarget(false, true, new Color(0, 0, 0, 0), 1);
+            cmd.ClearRenderTarget(false, true, Color.clear, 1);
 
             foreach (var sidePanelRenderer in _renderers)
             {
                 if (!sidePanelRenderer.IsActive(ref renderingData)) continue;
 
-                cmd.ClearRenderTarget(true, false, new Color(0, 0, 0, 0), 1);
+                cmd.ClearRenderTarget(true, false, Color.clear, 1);
                 DrawMaskMesh(cmd, resolution, sidePanel);
                 sidePanelRenderer.AppendCommand(cmd, _quadMesh, resolution);
             }

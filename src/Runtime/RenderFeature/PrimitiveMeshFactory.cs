@@ -26,16 +26,15 @@ namespace NGO.Effect.Runtime.RenderFeature
             var vertices = QuadVertices
                 .Select(pos => new VertexTexture(math.float3(pos * 2 - 1, 0), pos))
                 .ToArray();
-            var indices = QuadIndices;
 
             var quadMesh = new Mesh();
             quadMesh.SetVertexBufferParams(4, new VertexAttributeDescriptor(VertexAttribute.Position, VertexAttributeFormat.Float32, 3),
                 new VertexAttributeDescriptor(VertexAttribute.TexCoord0, format: VertexAttributeFormat.Float32, dimension: 2));
             quadMesh.SetVertexBufferData(vertices, 0, 0, vertices.Length);
             quadMesh.SetIndexBufferParams(6, IndexFormat.UInt32);
-            quadMesh.SetIndexBufferData(indices, 0, 0, indices.Length);
+            quadMesh.SetIndexBufferData(QuadIndices, 0, 0, QuadIndices.Length);
             quadMesh.subMeshCount = 1;
-            quadMesh.SetSubMesh(0, new SubMeshDescriptor(0, indices.Length, MeshTopology.Triangles));
+            quadMesh.SetSubMesh(0, new SubMeshDescriptor(0, QuadIndices.Length, MeshTopology.Triangles));
             quadMesh.UploadMeshData(true);
             return quadMesh;
         }

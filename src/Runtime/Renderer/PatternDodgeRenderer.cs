@@ -42,7 +42,7 @@ namespace NGO.Effect.Runtime.Renderer
                 new Vector2(volumeComponent.xIndex.value, volumeComponent.yIndex.value));
             _material.SetVector(
                 ScaleId,
-                volumeComponent.scale.value * new Vector2(1f, 1f));
+                volumeComponent.scale.value * Vector2.one);
             _material.SetTexture(SourceTextureId, volumeComponent.texture.value);
             if (volumeComponent.texture.value != null)
             {

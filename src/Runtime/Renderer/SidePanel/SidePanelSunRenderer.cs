@@ -37,8 +37,7 @@ namespace NGO.Effect.Runtime.Renderer
 
         protected override void AppendCommand(CommandBuffer cmd, SidePanelSun volumeComponent, Mesh quadMesh, int2 resolution)
         {
-            var timeScale = volumeComponent.timeScale.value;
-            _time += Time.deltaTime * timeScale;
+            _time += Time.deltaTime * volumeComponent.timeScale.value;
 
             _material.SetVector(ResolutionId, math.float4(resolution, 0, 0));
             _material.SetFloat(IntensityId, volumeComponent.intensity.value);
